@@ -14,8 +14,8 @@ namespace Trio.HelpServer
 			// Any start-up failure is shown to the user, and the finally always unregisters.
 			try
 			{
-				// A second server is not started; when registration fails the process exits
-				// without unregistering, since the try is left before any work.
+				// A second server is not started; when registration fails the finally still
+				// calls UnregisterServer, which then releases nothing.
 				if (!HelpFileService.RegisterServer())
 					return;
 
